@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Radar on the player, switched on by GameController once the camera comes on.
+/// </summary>
+public class RadarSystem : MonoBehaviour 
+{
+}
