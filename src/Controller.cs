@@ -639,17 +639,50 @@ public static class Controller {
     }
 
     /// <summary>
-    /// Returns placeholder data with single-element arrays, not data read from storage.
+    /// Returns the data of adventure adventureNumber (1 to maxAdventures) from the table below.
     /// </summary>
     public static AdventuresData GetAdventuresData()
     {
-        string name = string.Empty;
-        string file = string.Empty;
-        int[] stars = new int[1];
-        int award = 0;
-        int minPointsToReach = 0;
-        EnemyType[] enemies = new EnemyType[1];
-        ExtraType extraType = ExtraType.kExtraNone;
-        return new AdventuresData(name, file, stars, award, enemies, extraType, minPointsToReach);
+        int i = adventureNumber - 1;
+        return new AdventuresData(adventureHeadings[i], adventureDescriptions[i], adventureKills[i], adventureBonus[i],
+            adventureTargets[i], ExtraType.kExtraCount, 0);
     }
+
+    private static string[] adventureHeadings =
+    {
+        "Puffed Up", "Jaws", "Flat Out", "Gull Trouble", "Smart Swimmers", "Shell Shock",
+        "Reef Patrol", "Deep Water", "Sky and Sea", "Slow and Steady", "Open Ocean", "King of the Sea"
+    };
+
+    private static string[] adventureDescriptions =
+    {
+        "Kill 2 Puffer Fish", "Kill 1 Shark", "Kill 2 Stingrays", "Kill 2 Sea Gulls", "Kill 2 Dolphins",
+        "Kill 2 Turtles", "Kill 2 Clown Fish and 1 Sea Horse", "Kill 2 Sharks and 2 Stingrays",
+        "Kill 2 Sea Gulls and 2 Puffer Fish", "Kill 2 Turtles and 2 Dolphins",
+        "Kill 2 Puffer Fish, 1 Shark and 1 Dolphin", "Kill 1 Shark, 1 Stingray, 1 Dolphin and 1 Turtle"
+    };
+
+    private static int[][] adventureKills =
+    {
+        new[] {2}, new[] {1}, new[] {2}, new[] {2}, new[] {2}, new[] {2},
+        new[] {2, 1}, new[] {2, 2}, new[] {2, 2}, new[] {2, 2}, new[] {2, 1, 1}, new[] {1, 1, 1, 1}
+    };
+
+    private static EnemyType[][] adventureTargets =
+    {
+        new[] {EnemyType.kEnemyPufferFish},
+        new[] {EnemyType.kEnemyShark},
+        new[] {EnemyType.kEnemyStingray},
+        new[] {EnemyType.kEnemySeaGull},
+        new[] {EnemyType.kEnemyDolphin},
+        new[] {EnemyType.kEnemyTurtle},
+        new[] {EnemyType.kEnemyClownFish, EnemyType.kEnemySeaHorse},
+        new[] {EnemyType.kEnemyShark, EnemyType.kEnemyStingray},
+        new[] {EnemyType.kEnemySeaGull, EnemyType.kEnemyPufferFish},
+        new[] {EnemyType.kEnemyTurtle, EnemyType.kEnemyDolphin},
+        new[] {EnemyType.kEnemyPufferFish, EnemyType.kEnemyShark, EnemyType.kEnemyDolphin},
+        new[] {EnemyType.kEnemyShark, EnemyType.kEnemyStingray, EnemyType.kEnemyDolphin, EnemyType.kEnemyTurtle}
+    };
+
+    private static int[] adventureBonus = {100, 150, 200, 250, 300, 350, 400, 500, 600, 700, 850, 1000};
 }

@@ -131,6 +131,13 @@ public class Enemy : MonoBehaviour
 				}
 			}
 			
+			if (state == Constants.EnemyState.kEnemyRunning ||
+				state == Constants.EnemyState.kEnemyChangingDirection)
+			{
+				//Steer round what is in front
+				CheckInFront ();
+			}
+			
 			if (state != Constants.EnemyState.kEnemyAttacking &&
 				GameController.SharedController().CanInteract)
 			{
@@ -1053,6 +1060,10 @@ public class Enemy : MonoBehaviour
 			
 			//Update energy bar
 			energyBar.SetValueCurrent(health);
+			
+			//Show blood for a second
+			bloodEffect.SetActive(true);
+			StartCoroutine(StopBlood());
 			
 			//Check if we need to die
 			if (health <= 0)

@@ -32,9 +32,11 @@ public class GameController : MonoBehaviour
 	public float maxTerrainXPos;
 	public float maxTerrainZPos;	
 	public GameObject terrain;
+	public float keyboardSpeed = 100.0f;
 	
 	private static GameController sharedInstance;	
 	private bool isUsingControls;
+	private bool isUsingKeyboard;
 	private int collectedCurrency;
 	private int battleWonCount;
 	private int adventuresCompleteBonus;
@@ -357,6 +359,22 @@ public class GameController : MonoBehaviour
 	
 	private void CheckKeyboardControls()
 	{
+		// The axes are scaled like the joystick's value; releasing the keys idles the player as
+		// the joystick's end does, and no keys held leaves a joystick move alone.
+		float horizontal = Input.GetAxis("Horizontal");
+		float vertical = Input.GetAxis("Vertical");
+		if (horizontal != 0.0f || vertical != 0.0f)
+		{
+			Move(new Vector2(horizontal, vertical) * keyboardSpeed, vertical);
+			isUsingControls = true;
+			isUsingKeyboard = true;
+		}
+		else if (isUsingKeyboard)
+		{
+			player.Move(Vector2.zero, Constants.PlayerState.kPlayerIdle);
+			isUsingControls = false;
+			isUsingKeyboard = false;
+		}
 	}
 	
 	#endregion Keyboard

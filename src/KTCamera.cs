@@ -82,6 +82,12 @@ public class KTCamera : MonoBehaviour
 		{
 			ChangeCameraAngles();
 		}
+		
+		if (rotateEndCamera)
+		{
+			CheckForPreDefinedRotation();
+		}
+		CheckForRagdollMovement();
 	}
 	
 	#endregion BasicMethods
