@@ -25,6 +25,7 @@ public class Host
 	private int dragFramesLeft;
 	private float dragStep;
 	private Dictionary<string, string> watched = new Dictionary<string, string>();
+	private bool loaded;
 
 	public Host(TextWriter output, RuntimePlatform platform = RuntimePlatform.LinuxPlayer, int seed = 1, string prefsPath = null)
 	{
@@ -40,6 +41,7 @@ public class Host
 
 	private void Load(string level)
 	{
+		loaded = true;
 		game = null;
 		menu = null;
 		if (level == Scenes.Menu)
@@ -70,7 +72,10 @@ public class Host
 			if (touch)
 				Input.SetTouches(dragFramesLeft > 0 ? new[] { new Touch { phase = TouchPhase.Moved, deltaPosition = new Vector2(dragStep * 10, 0) } } : new Touch[0]);
 		}
+		loaded = false;
 		Engine.Frame(FrameTime);
+		if (loaded)
+			Engine.Frame(FrameTime);
 		Watch();
 	}
 
@@ -340,7 +345,8 @@ public class Host
 		output.WriteLine("bosses beaten: orca {0}, seagull {1}, stingray {2}, dolphin {3}, shark {4}, turtle {5}",
 			Controller.IsOrcaBossUnlocked(), Controller.IsSeaGullBossUnlocked(), Controller.IsStingRayBossUnlocked(),
 			Controller.IsDolphinBossUnlocked(), Controller.IsSharkBossUnlocked(), Controller.IsOctoBossUnlocked());
-		output.WriteLine("camera: {0}  sky: {1}  weather: {2}", game.camera.enabled ? Private(game.camera, "state") : "off",
+		output.WriteLine("camera: {0} at {1} facing {2:F0}  sky: {3}  weather: {4}", game.camera.enabled ? Private(game.camera, "state") : "off",
+			game.camera.transform.localPosition, game.camera.transform.localEulerAngles.y,
 			RenderSettings.skybox == null ? "none" : RenderSettings.skybox.name, Weather());
 		var shown = Engine.Objects.Where(x => x.name.EndsWith("Panel") && x.activeInHierarchy).Select(x => x.name);
 		output.WriteLine("panels: " + string.Join(", ", shown));
@@ -375,7 +381,7 @@ public class Host
 
 	public IEnumerable<Enemy> Enemies()
 	{
-		return Engine.Objects.Select(g => g.GetComponent<Enemy>()).Where(e => e != null && e.transform.root.name != "Prefabs");
+		return Engine.Objects.Select(g => g.GetComponent<Enemy>()).Where(e => e != null && e.transform.parent.name != "Prefabs");
 	}
 
 	private IEnumerable<AudioSource> Sounds()

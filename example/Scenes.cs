@@ -50,8 +50,11 @@ public static class Scenes
 		s.root.SetActive(false);
 		Transform root = s.root.transform;
 
-		GameObject water = Make("Water", root, new Vector3(0, WaterLevel - 5, 0), "Water");
-		water.AddComponent<BoxCollider>().size = new Vector3(2000, 10, 2000);
+		// Water round the island in four pieces, so that on the island the player leaves the water.
+		Water(root, new Vector3(0, 0, -480), new Vector3(2000, 10, 1040));
+		Water(root, new Vector3(0, 0, 540), new Vector3(2000, 10, 920));
+		Water(root, new Vector3(-480, 0, 60), new Vector3(1040, 10, 40));
+		Water(root, new Vector3(540, 0, 60), new Vector3(920, 10, 40));
 		GameObject terrain = Make("Terrain", root, new Vector3(60, WaterLevel - 4, 60), "Terrain", 8);
 		terrain.AddComponent<BoxCollider>().size = new Vector3(40, 12, 40);
 		terrain.SetActive(false);
@@ -103,6 +106,12 @@ public static class Scenes
 
 		s.root.SetActive(true);
 		return s;
+	}
+
+	private static void Water(Transform root, Vector3 center, Vector3 size)
+	{
+		GameObject water = Make("Water", root, center + new Vector3(0, WaterLevel - 5, 0), "Water");
+		water.AddComponent<BoxCollider>().size = size;
 	}
 
 	private static KTPlayer BuildPlayer(Transform root, out KTCamera camera)
@@ -183,14 +192,14 @@ public static class Scenes
 	private static readonly Kind[] kinds =
 	{
 		new Kind { name = "clownfish", type = EnemyType.kEnemyClownFish, max = 8, reward = 20, health = 40, speed = 600, small = true },
-		new Kind { name = "pufferfish", type = EnemyType.kEnemyPufferFish, max = 6, reward = 30, health = 60, damage = 6, speed = 700, attacks = true, small = true },
+		new Kind { name = "pufferfish", type = EnemyType.kEnemyPufferFish, max = 6, reward = 30, health = 60, damage = 2, speed = 700, attacks = true, small = true },
 		new Kind { name = "seahorse", type = EnemyType.kEnemySeaHorse, max = 4, reward = 30, health = 40, speed = 600, small = true },
-		new Kind { name = "shark", type = EnemyType.kEnemyShark, max = 3, reward = 60, health = 80, damage = 10, speed = 1000, attacks = true, deathClip = true },
-		new Kind { name = "stingray", type = EnemyType.kEnemyStingray, max = 3, reward = 50, health = 80, damage = 8, speed = 900, attacks = true, deathClip = true },
-		new Kind { name = "seagull", type = EnemyType.kEnemySeaGull, max = 4, reward = 40, health = 60, damage = 6, speed = 900, attacks = true, small = true, flies = true, deathClip = true },
-		new Kind { name = "dolphin", type = EnemyType.kEnemyDolphin, max = 3, reward = 60, health = 80, damage = 8, speed = 1000, attacks = true, deathClip = true },
-		new Kind { name = "turtle", type = EnemyType.kEnemyTurtle, max = 3, reward = 50, health = 100, damage = 6, speed = 500, attacks = true, deathClip = true },
-		new Kind { name = "orca", type = EnemyType.kEnemyOrca, max = 2, reward = 100, health = 120, damage = 12, speed = 1000, attacks = true, deathClip = true },
+		new Kind { name = "shark", type = EnemyType.kEnemyShark, max = 3, reward = 60, health = 80, damage = 4, speed = 1000, attacks = true, deathClip = true },
+		new Kind { name = "stingray", type = EnemyType.kEnemyStingray, max = 3, reward = 50, health = 80, damage = 3, speed = 900, attacks = true, deathClip = true },
+		new Kind { name = "seagull", type = EnemyType.kEnemySeaGull, max = 4, reward = 40, health = 60, damage = 2, speed = 900, attacks = true, small = true, flies = true, deathClip = true },
+		new Kind { name = "dolphin", type = EnemyType.kEnemyDolphin, max = 3, reward = 60, health = 80, damage = 3, speed = 1000, attacks = true, deathClip = true },
+		new Kind { name = "turtle", type = EnemyType.kEnemyTurtle, max = 3, reward = 50, health = 100, damage = 2, speed = 500, attacks = true, deathClip = true },
+		new Kind { name = "orca", type = EnemyType.kEnemyOrca, max = 2, reward = 100, health = 120, damage = 4, speed = 1000, attacks = true, deathClip = true },
 	};
 
 	private static EnemyGenerator BuildGenerator(Transform root)
@@ -220,7 +229,7 @@ public static class Scenes
 	private static Enemy BuildEnemy(Kind k, string name, Transform parent, Vector3 pos)
 	{
 		GameObject g = Make(name, parent, pos, layer: EnemyLayer);
-		g.AddComponent<Rigidbody>();
+		g.AddComponent<Rigidbody>().drag = 5;
 		g.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
 		Animation anim = g.AddComponent<Animation>();
 		var clips = new List<string> { "idle", "idle2", "run", "attack" };
