@@ -364,7 +364,7 @@ public class Host
 	{
 		output.WriteLine("levels: " + string.Join(" ", menu.levels.Select(l => l.numberLabel.text + (l.lockSprite.gameObject.activeSelf ? "[locked]" :
 			"[" + new string('*', l.starSprites.Count(s => !s.spriteName.Contains("Background"))) + "]"))));
-		output.WriteLine("family panel: " + string.Join(", ", menu.familyPanel.familyMembers.Where(m => m.activeSelf).Select(m => m.name)));
+		output.WriteLine("family panel: " + string.Join(", ", menu.familyPanel.familyMembers.Where(m => m.activeSelf).Select(m => m.name).DefaultIfEmpty("none")));
 		output.WriteLine("live scene: " + string.Join(", ", menu.liveScene.liveCombinations.Where(c => c.activeSelf).Select(c => c.name)));
 		output.WriteLine("upgrade bars: " + string.Join(", ", menu.upgrades.Select(u => u.name + " " + u.GetComponent<UISlider>().value * 10 + "/10")));
 	}
