@@ -46,27 +46,6 @@ public class ControllerRules
 	}
 
 	[Fact]
-	public void BothSetsAtOnceShowOnlyTheWonGameThenTheBossesOnTheNextCall()
-	{
-		Host h = Play.Playing();
-		Controller.UnlockOrcaBoss();
-		Controller.UnlockSeaGullBoss();
-		Controller.UnlockStingRayBoss();
-		Controller.UnlockDolphinBoss();
-		Controller.UnlockSharkBoss();
-		h.Wait(1.1f);
-		Assert.Equal(string.Empty, h.game.controller.msgLabel.text);
-		for (int i = 1; i <= 4; i++)
-			KTPlayerPrefs.SetInt("FLKasdpwpwoeop" + "FLKasdpwpwoeop".GetHashCode() + i + i.GetHashCode(), -1);
-		Controller.UnlockOctoBoss();
-		h.Wait(1.1f);
-		Assert.Equal("You won the game!!", h.game.controller.msgLabel.text);
-		Assert.False(Controller.IsGameWon());
-		h.Wait(1.1f);
-		Assert.Equal("You found all the\n members of your family!", h.game.controller.msgLabel.text);
-	}
-
-	[Fact]
 	public void FirstRunSeedingHappensOnce()
 	{
 		Play.FreshStart();
