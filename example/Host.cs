@@ -147,6 +147,9 @@ public class Host
 
 	private class QuitException : Exception { }
 
+	private static readonly string[] gameCommands = { "stick", "keys", "drag", "press", "attack", "help", "pause", "resume",
+		"home", "restart", "upgrades", "play", "camera", "orbit", "ragdoll", "sky" };
+
 	private bool Command(string[] w)
 	{
 		string arg = w.Length > 1 ? w[1] : null;
@@ -184,6 +187,8 @@ public class Host
 				AdManager.GiveAward();
 				break;
 			default:
+				if (!gameCommands.Contains(w[0]))
+					return false;
 				if (game == null)
 				{
 					output.WriteLine("not in the game scene: " + w[0]);
