@@ -13,9 +13,9 @@ using UnityEngine;
 /// </summary>
 public class Host
 {
-	public const float FrameTime = 1f / 30f;
+	private const float FrameTime = 1f / 30f;
 	/// <summary>The on-screen joystick's speed: its value is the axis times this.</summary>
-	public static readonly Vector2 JoystickSpeed = new Vector2(100, 100);
+	private static readonly Vector2 JoystickSpeed = new Vector2(100, 100);
 	private const int DragFrames = 10;
 
 	public GameScene game;
@@ -59,7 +59,7 @@ public class Host
 
 	#region Frames
 
-	public void Frame()
+	private void Frame()
 	{
 		if (stick != null && game != null)
 			game.controller.gameObject.SendMessage("On_JoystickMove", stick);

@@ -67,7 +67,7 @@ public class JobTests
 		Assert.Equal(60, near.energyBar.valueCurrent);
 		Assert.Equal(60, side.energyBar.valueCurrent);
 		Assert.Equal(100, far.energyBar.valueCurrent);
-		Assert.True(Play.Playing(h, "bite"));
+		Assert.True(Play.SoundPlaying(h, "bite"));
 		string first = h.game.player.model.animation.Playing;
 		h.Wait(0.7f);
 		h.Run("attack");
@@ -155,7 +155,7 @@ public class JobTests
 		orca.bigEnemy.ApplyDamage(1000);
 		Assert.True(Controller.IsOrcaBossUnlocked());
 		Assert.Equal("You beat a Boss!!", h.game.controller.msgLabel.text);
-		Assert.True(Play.Playing(h, "boss"));
+		Assert.True(Play.SoundPlaying(h, "boss"));
 	}
 
 	[Fact]
@@ -209,14 +209,14 @@ public class JobTests
 		guards[2].ApplyDamage(1000);
 		Assert.True(h.game.controller.gameOverPanel.activeSelf);
 		Assert.Equal("You Won!", h.game.controller.gameOverLabel.text);
-		Assert.True(Play.Playing(h, "win"));
+		Assert.True(Play.SoundPlaying(h, "win"));
 
 		h.Run("restart");
 		h.Wait(9);
 		h.game.controller.ApplyPlayerDamage(1000);
 		h.Wait(0.1f);
 		Assert.Equal("You Lost, Try Again", h.game.controller.gameOverLabel.text);
-		Assert.True(Play.Playing(h, "lose"));
+		Assert.True(Play.SoundPlaying(h, "lose"));
 	}
 
 	[Fact]
@@ -336,11 +336,11 @@ public class JobTests
 		Host h = Play.Playing();
 		h.Run("sky night");
 		Assert.Same(h.game.nightSky, RenderSettings.skybox);
-		Assert.True(Play.Playing(h, "night background"));
+		Assert.True(Play.SoundPlaying(h, "night background"));
 		h.Run("sky day");
 		Assert.Same(h.game.daySky, RenderSettings.skybox);
-		Assert.True(Play.Playing(h, "day background"));
-		Assert.False(Play.Playing(h, "night background"));
+		Assert.True(Play.SoundPlaying(h, "day background"));
+		Assert.False(Play.SoundPlaying(h, "night background"));
 
 		for (int i = 1; i < 5; i++)
 			Controller.SetRainCount();

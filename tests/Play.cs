@@ -18,11 +18,22 @@ static class Play
 		Engine.Reset();
 		Engine.PrefsPath = Path.GetTempFileName();
 		KTPlayerPrefs.Reset();
-		typeof(Controller).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		ForgetInit();
 		Controller.isProVersion = false;
 		Controller.canPlayStartingAd = false;
 		Output = new StringWriter();
 		Console.SetOut(Output);
+	}
+
+	/// <summary>Controller as a new process finds it: Init not yet run.</summary>
+	public static void ForgetInit()
+	{
+		typeof(Controller).GetField("isInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+	}
+
+	public static void SetField(object o, string name, object value)
+	{
+		o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(o, value);
 	}
 
 	public static Host Start(string command = null, RuntimePlatform platform = RuntimePlatform.LinuxPlayer)
@@ -71,7 +82,7 @@ static class Play
 		return Field<float>(h.game.controller.staminaSlider, "changingVal");
 	}
 
-	public static bool Playing(Host h, string clip)
+	public static bool SoundPlaying(Host h, string clip)
 	{
 		return h.game.sounds.gameObject.GetComponents<AudioSource>().Concat(h.game.player.gameObject.GetComponents<AudioSource>())
 			.Any(a => a.clip.name == clip && a.isPlaying);

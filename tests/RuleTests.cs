@@ -51,7 +51,7 @@ public class ControllerRules
 		Play.FreshStart();
 		Controller.Init();
 		Controller.UpdateSpeed();
-		typeof(Controller).GetField("isInitialized", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Play.ForgetInit();
 		Controller.Init();
 		Assert.Equal(17, Controller.GetSpeed());
 		Assert.Equal(200, Controller.GetSpeedUpgradePrice());
@@ -99,9 +99,8 @@ public class GameControllerRules
 	[Fact]
 	public void AdventureGoalsStopAtZeroAndEndOnlyWhenAllAreZero()
 	{
-		Play.FreshStart();
+		Host h = Play.Start();
 		Controller.UnlockAdventure(7);
-		Host h = new Host(Play.Output, RuntimePlatform.LinuxPlayer, 1, Engine.PrefsPath);
 		h.Run("new adventure 7");
 		h.Wait(2);
 		h.Run("play");
@@ -127,7 +126,7 @@ public class GameControllerRules
 		gc.ApplyPlayerDamage(1000);
 		h.Wait(0.1f);
 		Assert.Equal(string.Empty, gc.gameOverLabel.text);
-		Assert.False(Play.Playing(h, "lose"));
+		Assert.False(Play.SoundPlaying(h, "lose"));
 	}
 
 	[Fact]
@@ -241,10 +240,10 @@ public class EnemyGeneratorRules
 	{
 		Host h = Play.Playing(calm: false);
 		EnemyGenerator g = h.game.generator;
-		typeof(EnemyGenerator).GetField("totalEnemies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(g, 30);
+		Play.SetField(g, "totalEnemies", 30);
 		h.Wait(5);
 		Assert.Equal(31, Play.Field<int>(g, "totalEnemies"));
-		typeof(EnemyGenerator).GetField("totalEnemies", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(g, 34);
+		Play.SetField(g, "totalEnemies", 34);
 		h.Wait(5);
 		Assert.Equal(34, Play.Field<int>(g, "totalEnemies"));
 	}
