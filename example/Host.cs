@@ -164,9 +164,10 @@ public class Host
 				Status();
 				return true;
 			case "reset":
+				// Controller seeds a first run once a process, so the fresh start is the next one.
 				KTPlayerPrefs.Reset();
-				output.WriteLine("progress reset");
-				return true;
+				output.WriteLine("progress reset; the next start begins afresh");
+				throw new QuitException();
 			case "new":
 				if (!NewGame(arg, w.Length > 2 ? (int)Number(w[2]) : 1))
 					return false;
@@ -194,6 +195,12 @@ public class Host
 					output.WriteLine("not in the game scene: " + w[0]);
 					return true;
 				}
+				string hidden = HiddenButton(w[0]);
+				if (hidden != null)
+				{
+					output.WriteLine(hidden + ": " + w[0]);
+					return true;
+				}
 				if (!GameCommand(w[0], arg, w))
 					return false;
 				break;
@@ -219,8 +226,9 @@ public class Host
 				gc.gameObject.SendMessage("On_JoystickMoveStart", stick);
 				return true;
 			case "keys":
-				Input.SetAxis("Horizontal", Number(arg));
-				Input.SetAxis("Vertical", Number(w.Length > 2 ? w[2] : null));
+				float horizontal = Number(arg), vertical = Number(w.Length > 2 ? w[2] : null);
+				Input.SetAxis("Horizontal", horizontal);
+				Input.SetAxis("Vertical", vertical);
 				return true;
 			case "drag":
 				dragFramesLeft = DragFrames + 1;
@@ -250,6 +258,19 @@ public class Host
 				return true;
 		}
 		return false;
+	}
+
+	/// <summary>Why a button can't be pressed now: what holds it is not showing; null if it can.</summary>
+	private string HiddenButton(string name)
+	{
+		GameController gc = game.controller;
+		if (name == "play" && !gc.adventuresPanel.gameObject.activeInHierarchy)
+			return "the adventure panel is not showing";
+		if (name == "resume" && !gc.pausePanel.activeInHierarchy)
+			return "the pause panel is not showing";
+		if ((name == "pause" || name == "attack" || name == "help") && !gc.CanInteract)
+			return "not playing";
+		return null;
 	}
 
 	private bool NewGame(string mode, int adventure)
@@ -282,8 +303,17 @@ public class Host
 			{ "strength", Controller.GetStrengthUpgradePrice },
 			{ "speed", Controller.GetSpeedUpgradePrice },
 			{ "stamina", Controller.GetStaminaUpgradePrice } };
+		var points = new Dictionary<string, Func<int>> {
+			{ "strength", Controller.GetStrengthPoints },
+			{ "speed", Controller.GetSpeedPoints },
+			{ "stamina", Controller.GetStaminaPoints } };
 		if (stat == null || !prices.ContainsKey(stat))
 			return false;
+		if (points[stat]() >= 10)
+		{
+			output.WriteLine(stat + " is full: 10/10");
+			return true;
+		}
 		int price = prices[stat]();
 		if (Controller.GetCurrency() < price)
 		{

@@ -51,10 +51,12 @@ public static class Scenes
 		Transform root = s.root.transform;
 
 		// Water round the island in four pieces, so that on the island the player leaves the water.
-		Water(root, new Vector3(0, 0, -480), new Vector3(2000, 10, 1040));
-		Water(root, new Vector3(0, 0, 540), new Vector3(2000, 10, 920));
-		Water(root, new Vector3(-480, 0, 60), new Vector3(1040, 10, 40));
-		Water(root, new Vector3(540, 0, 60), new Vector3(920, 10, 40));
+		// Gaps of 6, wider than the player, between the pieces and round the island: KTPlayer takes
+		// leaving any ground piece as leaving the ground, so it must leave one before it meets the next.
+		Water(root, new Vector3(0, 0, -483), new Vector3(2000, 10, 1034));
+		Water(root, new Vector3(0, 0, 543), new Vector3(2000, 10, 914));
+		Water(root, new Vector3(-483, 0, 60), new Vector3(1034, 10, 40));
+		Water(root, new Vector3(543, 0, 60), new Vector3(914, 10, 40));
 		GameObject terrain = Make("Terrain", root, new Vector3(60, WaterLevel - 4, 60), "Terrain", 8);
 		terrain.AddComponent<BoxCollider>().size = new Vector3(40, 12, 40);
 		terrain.SetActive(false);
@@ -172,7 +174,7 @@ public static class Scenes
 		m.model = model;
 		m.speed = 1500;
 		m.familyNumber = number;
-		m.homeTransform = Make("Home" + number, root, home + new Vector3(0, WaterLevel + 5, 0)).transform;
+		m.homeTransform = Make("Home" + number, root, home + new Vector3(0, WaterLevel + 0.5f, 0)).transform;
 		m.speakSource = Sound(g, 1);
 		return m;
 	}

@@ -402,6 +402,7 @@ public class Enemy : MonoBehaviour
 		{
 			//Do just die without reward
 			Die(false);
+			Remove();
 		}
 	}
 	

@@ -170,6 +170,7 @@ public class JobTests
 		Assert.True(member.CanHelp);
 		Assert.Equal("You found a\nfamily member!!", h.game.controller.msgLabel.text);
 		h.Wait(3);
+		Assert.Equal(FamilyMemberState.kFamilyMemberIdle, Play.Field<FamilyMemberState>(member, "state"));
 
 		p.transform.position = Vector3.zero + new Vector3(0, p.transform.position.y, 0);
 		p.transform.rotation = Quaternion.identity;

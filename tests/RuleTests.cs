@@ -161,14 +161,16 @@ public class GameControllerRules
 	[Fact]
 	public void PauseStopsTimeWaitsAndInvokes()
 	{
-		Host h = Play.Start("new free");
+		Host h = Play.Playing();
+		Play.Near(h, "clownfish", 20);
+		h.Run("help");
 		h.Run("pause");
 		h.Wait(3);
-		Assert.True(h.game.controller.loadingPanel.activeSelf);
+		Assert.True(h.game.controller.helpLabel.gameObject.activeSelf);
 		Assert.Equal(0f, Time.timeScale);
 		h.Run("resume");
-		h.Wait(1.1f);
-		Assert.False(h.game.controller.loadingPanel.activeSelf);
+		h.Wait(2.1f);
+		Assert.False(h.game.controller.helpLabel.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -203,7 +205,7 @@ public class EnemyRules
 	}
 
 	[Fact]
-	public void OnlyTheDeadAreRemovedAndOutOfBoundsDieWithoutReward()
+	public void OnlyTheDeadAreRemovedAndOutOfBoundsAreRemovedWithoutReward()
 	{
 		Host h = Play.Playing();
 		Enemy e = Play.Near(h, "clownfish", 30);
@@ -211,7 +213,8 @@ public class EnemyRules
 		Assert.True(e.gameObject.activeSelf);
 		e.transform.position = new Vector3(600, 53, 0);
 		h.Wait(5.1f);
-		Assert.Equal(EnemyState.kEnemyDead, e.State);
+		Assert.False(e.gameObject.activeSelf);
+		Assert.True(e.IsFree());
 		Assert.Equal(0, Controller.GetCurrency());
 	}
 
@@ -230,6 +233,22 @@ public class EnemyRules
 		h.Wait(0.1f);
 		Assert.Equal(EnemyState.kEnemyRunning, guard.State);
 		Assert.False(guard.CanProvoke());
+	}
+
+	[Fact]
+	public void ABossTurningRoundToChaseFromBehindStaysLevel()
+	{
+		Host h = Play.Playing();
+		KTPlayer p = h.game.player;
+		p.transform.position = new Vector3(0, p.transform.position.y, 60);
+		p.transform.rotation = Quaternion.identity;
+		h.Run("stick 0 1");
+		h.Wait(0.9f);
+		h.Run("stick off");
+		Enemy orca = h.game.places[0].bigEnemy;
+		h.Wait(3);
+		Assert.Equal(EnemyState.kEnemyAttacking, orca.State);
+		Assert.Equal(Scenes.WaterLevel + 3, orca.transform.position.y, 1);
 	}
 }
 
@@ -289,6 +308,18 @@ public class KTPlayerRules
 		h.game.player.Attack();
 		h.game.player.Attack();
 		Assert.Equal(80, e.energyBar.valueCurrent);
+	}
+
+	[Fact]
+	public void APlayerCrossingBetweenWaterPiecesStillMeetsWhatIsOnTheWater()
+	{
+		Host h = Play.Playing();
+		KTPlayer p = h.game.player;
+		p.transform.position = new Vector3(0, p.transform.position.y, 60);
+		p.transform.rotation = Quaternion.Euler(0, 180, 0);
+		h.Run("stick 0 1");
+		h.Wait(1.8f);
+		Assert.True(Controller.IsFamilyMemberUnlocked(4));
 	}
 }
 
@@ -408,5 +439,38 @@ public class SceneScriptRules
 		for (int i = 0; i < 4; i++)
 			slider.UpdateSlider();
 		Assert.Equal(1, empty);
+	}
+}
+
+public class HostRules
+{
+	[Fact]
+	public void ButtonsAndKeysDoNothingWhileTheyCannotBePressed()
+	{
+		Host h = Play.Playing("adventure 1");
+		Enemy e = Play.Near(h, "turtle", 5);
+		h.Run("attack");
+		h.Run("resume");
+		h.Run("keys 1");
+		Assert.Equal(e.maxHealth, e.energyBar.valueCurrent);
+		Assert.False(h.game.controller.HasGameStarted);
+		Assert.Equal(0f, Input.GetAxis("Horizontal"));
+		h.Run("play");
+		h.Run("play");
+		Assert.Equal(1, Controller.adventureNumber);
+		Assert.True(h.game.controller.CanInteract);
+	}
+
+	[Fact]
+	public void AFullStatIsNotSoldAndResetEndsTheSession()
+	{
+		Host h = Play.Start();
+		for (int i = 0; i < 9; i++)
+			Controller.UpdateSpeed();
+		Controller.UpdateCurrency(100000);
+		h.Run("upgrade speed");
+		Assert.Equal(100000, Controller.GetCurrency());
+		Assert.False(h.Run("reset"));
+		Assert.Equal(0, Controller.GetCurrency());
 	}
 }

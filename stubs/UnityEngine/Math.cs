@@ -76,7 +76,8 @@ namespace UnityEngine
 			return a + (b - a) * t;
 		}
 
-		/// <summary>Turns the direction and interpolates the length.</summary>
+		/// <summary>Turns the direction and interpolates the length; opposite directions turn about the
+		/// vertical where they can.</summary>
 		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
 		{
 			t = Mathf.Clamp01(t);
@@ -87,7 +88,7 @@ namespace UnityEngine
 			float angle = Angle(na, nb);
 			Vector3 axis = Cross(na, nb);
 			if (angle > 179.9f)
-				axis = Math.Abs(na.y) < 0.99f ? Cross(na, up) : Cross(na, right);
+				axis = Math.Abs(na.y) < 0.99f ? up - na * na.y : Cross(na, right);
 			Vector3 dir = angle < 1e-3f ? Lerp(na, nb, t).normalized : Quaternion.AngleAxis(angle * t, axis) * na;
 			return dir * (ma + (mb - ma) * t);
 		}
