@@ -6,7 +6,6 @@ using UnityEngine;
 /// <summary>The game scene's parts that the host and the tests reach.</summary>
 public class GameScene
 {
-	public GameObject root;
 	public GameController controller;
 	public KTPlayer player;
 	public KTCamera camera;
@@ -14,7 +13,6 @@ public class GameScene
 	public SoundManager sounds;
 	public FamilyMember[] family;
 	public EnemyCreatorPlace[] places;
-	public EnemyTrigger[] triggers;
 	public EffectsHandler effects;
 	public Material daySky, nightSky;
 }
@@ -22,7 +20,6 @@ public class GameScene
 /// <summary>The menu scene's parts.</summary>
 public class MenuScene
 {
-	public GameObject root;
 	public LevelButton[] levels;
 	public FamilyPanel familyPanel;
 	public LiveSceneHandler liveScene;
@@ -46,9 +43,9 @@ public static class Scenes
 	public static GameScene BuildGame()
 	{
 		var s = new GameScene();
-		s.root = new GameObject(Game);
-		s.root.SetActive(false);
-		Transform root = s.root.transform;
+		var scene = new GameObject(Game);
+		scene.SetActive(false);
+		Transform root = scene.transform;
 
 		// Water round the island in four pieces, so that on the island the player leaves the water.
 		// Gaps of 6, wider than the player, between the pieces and round the island: KTPlayer takes
@@ -106,7 +103,7 @@ public static class Scenes
 		gc.maxTerrainZPos = 500;
 		gc.terrain = terrain;
 
-		s.root.SetActive(true);
+		scene.SetActive(true);
 		return s;
 	}
 
@@ -278,7 +275,6 @@ public static class Scenes
 		string[] bosses = { "orca_Big", "SEAGULLBig", "stingray_Big", "dolphin_Big", "shark_Big", "turtle_anim_fbxBig" };
 		int[] bossKinds = { 8, 5, 4, 6, 3, 7 };
 		s.places = new EnemyCreatorPlace[bosses.Length];
-		s.triggers = new EnemyTrigger[bosses.Length * 2];
 		for (int i = 0; i < bosses.Length; i++)
 		{
 			float angle = i * 60f * Mathf.Deg2Rad;
@@ -292,8 +288,8 @@ public static class Scenes
 				PlaceEnemy(kinds[1], "guard2", placeObject.transform, new Vector3(10, 0, -10), 1)
 			};
 			s.places[i] = place;
-			s.triggers[2 * i] = Trigger(place, EnemyTriggerType.kSomeEnemies, 40);
-			s.triggers[2 * i + 1] = Trigger(place, EnemyTriggerType.kBigEnemy, 20);
+			Trigger(place, EnemyTriggerType.kSomeEnemies, 40);
+			Trigger(place, EnemyTriggerType.kBigEnemy, 20);
 		}
 	}
 
@@ -306,7 +302,7 @@ public static class Scenes
 		return e;
 	}
 
-	private static EnemyTrigger Trigger(EnemyCreatorPlace place, EnemyTriggerType type, float radius)
+	private static void Trigger(EnemyCreatorPlace place, EnemyTriggerType type, float radius)
 	{
 		GameObject g = Make(type.ToString(), place.transform, Vector3.zero, layer: IgnoreRaycastLayer);
 		SphereCollider sphere = g.AddComponent<SphereCollider>();
@@ -315,7 +311,6 @@ public static class Scenes
 		EnemyTrigger t = g.AddComponent<EnemyTrigger>();
 		t.creatorPlace = place;
 		t.type = type;
-		return t;
 	}
 
 	#endregion
@@ -356,9 +351,9 @@ public static class Scenes
 	public static MenuScene BuildMenu()
 	{
 		var s = new MenuScene();
-		s.root = new GameObject(Menu);
-		s.root.SetActive(false);
-		Transform root = s.root.transform;
+		var scene = new GameObject(Menu);
+		scene.SetActive(false);
+		Transform root = scene.transform;
 		s.levels = new LevelButton[Controller.maxAdventures];
 		for (int i = 0; i < s.levels.Length; i++)
 		{
@@ -388,7 +383,7 @@ public static class Scenes
 			bar.AddComponent<UISlider>();
 			s.upgrades[i] = bar.AddComponent<KTSlider>();
 		}
-		s.root.SetActive(true);
+		scene.SetActive(true);
 		Controller.Init();
 		Refresh(s);
 		return s;

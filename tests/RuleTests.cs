@@ -159,7 +159,7 @@ public class GameControllerRules
 	}
 
 	[Fact]
-	public void PauseStopsTimeWaitsAndInvokes()
+	public void PauseStopsTimeAndInvokes()
 	{
 		Host h = Play.Playing();
 		Play.Near(h, "clownfish", 20);
