@@ -475,9 +475,10 @@ public class Enemy : MonoBehaviour
 	
 	void DoPhysics()
 	{
-		//Check if we are running
+		//Check if we are running, or a flyer that died and may still fall
 		if (state == Constants.EnemyState.kEnemyRunning ||
-			state == Constants.EnemyState.kEnemyIdle)
+			state == Constants.EnemyState.kEnemyIdle ||
+			(canFly && state == Constants.EnemyState.kEnemyDead))
 		{
 			//Just update state if we are running, not idle
 			if (state == Constants.EnemyState.kEnemyRunning)
@@ -581,7 +582,7 @@ public class Enemy : MonoBehaviour
 				Quaternion rot = Quaternion.FromToRotation(transform.up, ray.normal) * myTransform.rotation;
 				
 				//Set angles for rotation
-				rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.rotation.z);
+				rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.eulerAngles.z);
 				
 				//Finally slow lerp to the position
 				myTransform.rotation = Quaternion.Lerp(myTransform.rotation, rot, Time.deltaTime*4.0f);

@@ -366,7 +366,7 @@ public class EnemyGenerator : MonoBehaviour {
 	    }
 	    else if (enemyList.Contains(enemy)) {
 		    enemyList.Remove(enemy);
-		    Destroy(enemy);
+		    Destroy(enemy.gameObject);
 	    }
     }
 

@@ -230,21 +230,23 @@ public class FamilyMember : MonoBehaviour {
 						}
 						else { 
 							// A dead enemy ahead is no obstacle: restore the state saved by
-							// ChangeDirection and drop out if the target is gone.
-							state = prevState;
+							// ChangeDirection, if sidestepping, and drop out if the target is gone.
+							if (state == Constants.FamilyMemberState.kFamilyMemberChangingDirection) {
+								state = prevState;
+							}
 							if (state == Constants.FamilyMemberState.kFamilyMemberIdle) {
 								SetStateAndAnim(state, 0);
 							}
 							else if (state == Constants.FamilyMemberState.kFamilyMemberAttacking) {
 								SetStateAndAnim(state, 2);
 							}
-							if (targetTransform.gameObject.activeSelf) {
+							if (targetTransform && targetTransform.gameObject.activeSelf) {
 								bool ret2 = targetTransform.GetComponent<Enemy>().IsHealthZero;
 								if (ret2) {
 									BecomeIdle(true);
 								}
 							}
-							else {
+							else if (targetTransform) {
 								BecomeIdle(true);
 							}
 						}
@@ -360,7 +362,7 @@ public class FamilyMember : MonoBehaviour {
 					Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
 				targetRotation.eulerAngles = new Vector3(targetRotation.eulerAngles.x, 
 														targetRotation.eulerAngles.y,
-														myTransform.rotation.z);
+														myTransform.eulerAngles.z);
 				myTransform.rotation = Quaternion.Lerp(myTransform.rotation, targetRotation, Time.deltaTime * 2);
 			}
 			else {
@@ -434,6 +436,8 @@ public class FamilyMember : MonoBehaviour {
 	public void ReturnBack() {
 		if (isHelping) {
 			isHelping = false;
+			// The helped enemy is no longer followed, so its death cannot stop the way home.
+			targetTransform = null;
 			GoBackHome();
 		}
 	}

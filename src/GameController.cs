@@ -191,7 +191,7 @@ public class GameController : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		if (sharedInstance != null)
+		if (sharedInstance == this)
 		{
 			Destroy(sharedInstance);
 		}
@@ -544,8 +544,9 @@ public class GameController : MonoBehaviour
 	{
 		battleWonCount++;		
 		// Checks for exact equality, so the win fires once, on the kill that reaches
-		// battleEnemyCount; later kills pass the count and never fire it again.
-		if (battleWonCount == Controller.battleEnemyCount)
+		// battleEnemyCount; later kills pass the count and never fire it again, and a kill
+		// credited after the game has ended (a family member's, once stamina ran out) wins nothing.
+		if (battleWonCount == Controller.battleEnemyCount && state != Constants.GameState.kGameStateEnded)
 		{
 			BattleWon();
 		}
@@ -774,14 +775,17 @@ public class GameController : MonoBehaviour
 	
 	private void CallLabelAgain(bool show)
 	{
-		StartCoroutine(ShowLabel(show));
+		StartCoroutine("ShowLabel", show);
 	}
 	
 	private void ShowAchNotification(string text)
 	{
+		// A new alert stops the blink still running and counts its own steps from the start.
+		StopCoroutine("ShowLabel");
+		achLabelShowCount = 0;
 		msgLabel.text = text;
 		msgLabel.gameObject.SetActive(true);
-		StartCoroutine(ShowLabel(false));
+		StartCoroutine("ShowLabel", false);
 	}
 	
 	#endregion Achievements

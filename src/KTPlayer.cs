@@ -416,7 +416,7 @@ public class KTPlayer : MonoBehaviour {
 			{
 				Quaternion newRotation = Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
 				// Keeps the tilt from the slope and the current heading.
-				newRotation.eulerAngles = new Vector3(newRotation.eulerAngles.x, newRotation.eulerAngles.y, myTransform.rotation.z);
+				newRotation.eulerAngles = new Vector3(newRotation.eulerAngles.x, newRotation.eulerAngles.y, myTransform.eulerAngles.z);
 				myTransform.rotation = Quaternion.Lerp(myTransform.rotation, newRotation, Time.deltaTime * 1);
 			}
 			else

@@ -275,12 +275,13 @@ public class EnemyGeneratorRules
 		Enemy other = Object.Instantiate(pooled) as Enemy;
 		other.extra = ExtraType.kExtraNone;
 		Play.Field<System.Collections.Generic.List<Enemy>>(h.game.generator, "enemyList").Add(other);
+		GameObject otherObject = other.gameObject;
 		h.game.generator.ReduceEnemies(pooled);
 		h.game.generator.ReduceEnemies(other);
 		h.Wait(0.1f);
 		Assert.True(pooled.IsFree());
 		Assert.False(pooled.gameObject.activeSelf);
-		Assert.True(other == null);
+		Assert.True(otherObject == null);
 	}
 }
 
@@ -347,6 +348,36 @@ public class FamilyMemberRules
 		h.Wait(0.1f);
 		Assert.False(h.game.controller.msgLabel.gameObject.activeSelf);
 		Assert.False(member.speakSource.isPlaying);
+	}
+
+	[Fact]
+	public void ADeadEnemyInTheWayHomeIsPassedAndAReturnOutlivesItsTarget()
+	{
+		Host h = Play.Playing();
+		FamilyMember member = h.game.family[0];
+		KTPlayer p = h.game.player;
+		p.transform.position = member.transform.position + new Vector3(0, 0, -3);
+		h.Wait(0.5f);
+		p.transform.position = member.transform.position + new Vector3(0, 0, 12);
+		p.transform.rotation = Quaternion.Euler(0, 180, 0);
+		Enemy dead = Play.Near(h, "shark", 8);
+		dead.ApplyDamage(1000);
+		dead.transform.position = member.transform.position + member.transform.forward * 3.5f;
+		h.Wait(0.1f);
+		Assert.Equal(FamilyMemberState.kFamilyMemberRunningBack, Play.Field<FamilyMemberState>(member, "state"));
+		h.Wait(3);
+		Assert.Equal(FamilyMemberState.kFamilyMemberIdle, Play.Field<FamilyMemberState>(member, "state"));
+		Assert.True(Vector3.Distance(member.transform.position, member.homeTransform.position) < 2);
+
+		p.transform.position = new Vector3(0, p.transform.position.y, 0);
+		p.transform.rotation = Quaternion.identity;
+		Enemy shark = Play.Near(h, "shark", 8);
+		h.Run("help");
+		h.Wait(5);
+		Assert.Equal(EnemyState.kEnemyDead, shark.State);
+		member.ReturnBack();
+		h.Wait(3);
+		Assert.True(Vector3.Distance(member.transform.position, member.homeTransform.position) < 2);
 	}
 }
 
