@@ -3,7 +3,7 @@ public static class AdManager
 {
     private static string heyzapPublisherId = "YOUR_HEYZAP_PUBLISHER_ID";
 
-    private static HZInterstitialAd.AdDisplayListener interstialListener = delegate(string adState, string adTag)
+    private static HZInterstitialAd.AdDisplayListener interstitialListener = delegate(string adState, string adTag)
     {
         if (adState.Equals("show"))
         {
@@ -27,7 +27,7 @@ public static class AdManager
             // fetched, so this never fires.
             if(Controller.canPlayStartingAd)
             {
-                AdManager.ShowInterstial();
+                AdManager.ShowInterstitial();
                 Controller.canPlayStartingAd = false;
             }
         }
@@ -87,12 +87,12 @@ public static class AdManager
             // Listeners are set before the fetches below so the first "available" callback reaches
             // the handlers.
             HZIncentivizedAd.setDisplayListener(listener);
-            HZInterstitialAd.setDisplayListener(interstialListener);
+            HZInterstitialAd.setDisplayListener(interstitialListener);
         }
         
         // Both cache methods check the platform themselves, so on other platforms these calls do
         // nothing.
-        CacheInterstial();
+        CacheInterstitial();
         CacheRewardedVideo();
 	}
 	
@@ -177,21 +177,21 @@ public static class AdManager
         }
     }
 
-	private static void CacheInterstial () {
+	private static void CacheInterstitial () {
         if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer)) {
             if(!Controller.isProVersion )
                 HZInterstitialAd.fetch("default");
         }
 	}
 	
-	public static void ShowInterstial () {
+	public static void ShowInterstitial () {
         Debug.Log("Ad Show Interstial");
         if ((Application.platform == RuntimePlatform.Android) || (Application.platform == RuntimePlatform.IPhonePlayer) ) {
             if(!Controller.isProVersion )
             {
                 HZInterstitialAd.show("default");
                 // Fetches the next interstitial, which fires "available" again once loaded.
-                CacheInterstial();
+                CacheInterstitial();
             }
         }
     }

@@ -47,7 +47,7 @@ public static class Controller {
     private static string rewardVideoKey = "RVKlasdpqwell;;l;l";
     private static string familyKey = "FLKasdpwpwoeop";
     private static string orcaBossKey = "CBSKLaskdlaskdk";
-    private static string seagullBosKey = "BBlksldkasldksaldkaslk";
+    private static string seagullBossKey = "BBlksldkasldksaldkaslk";
     private static string stingrayBossKey = "BBKLwadk2lqekwqleqleqweqwe223";
     private static string dolphinBossKey = "HBKLSDapwodqpweopqwowqpeo";
     private static string sharkBossKey = "DBKSdlkSDapwodqpweopqwowqpeo";
@@ -238,7 +238,7 @@ public static class Controller {
         SetValue(key, units + GetValue(key));
     }
 
-    public static void SetAventureStars(int level, int stars)
+    public static void SetAdventureStars(int level, int stars)
     {
         // Shares the key with UnlockAdventure and GetLevelStars: the slot holds stars, with -1
         // meaning unlocked without stars and 0 meaning locked.
@@ -311,7 +311,7 @@ public static class Controller {
     {
         if (!IsSeaGullBossUnlocked())
         {
-            string key = seagullBosKey + seagullBosKey.GetHashCode();
+            string key = seagullBossKey + seagullBossKey.GetHashCode();
             SetValue(key, -1);
             CheckForWonGame();
         }
@@ -319,7 +319,7 @@ public static class Controller {
 
     public static bool IsSeaGullBossUnlocked()
     {
-        string key = seagullBosKey + seagullBosKey.GetHashCode();
+        string key = seagullBossKey + seagullBossKey.GetHashCode();
         int val = GetValue(key);
         if (val != 0)
             return true;
@@ -455,7 +455,7 @@ public static class Controller {
                     if (GetValue(allBossesKey) == 0)
                     {
                         SetValue(allBossesKey, 123);
-                        GameController.SharedController().ShowAllBosesAlert();
+                        GameController.SharedController().ShowAllBossesAlert();
                     }
                     else
                         ret2 = false;

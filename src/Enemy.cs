@@ -415,7 +415,7 @@ public class Enemy : MonoBehaviour
 		}
 	}
 	
-	bool isPlayerOnLeft()
+	bool IsPlayerOnLeft()
 	{
 		//Check to see if the player is on the right of the player or left
 		var playerPos = myTransform.InverseTransformPoint(playerTransform.position);
@@ -460,7 +460,7 @@ public class Enemy : MonoBehaviour
 			heightDirection.y < -0.02f)
 		{
 			//Check for left/right
-			if (isPlayerOnLeft())
+			if (IsPlayerOnLeft())
 			{
 				//Set direction to right
 				targetDir = myTransform.TransformDirection(new Vector3(0.4f, localDirection.y, localDirection.z));

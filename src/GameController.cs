@@ -245,7 +245,7 @@ public class GameController : MonoBehaviour
 					adventuresPanel.Init(Constants.AdventuresPanelType.kAdventuresPanelCompleted, 
 						"Adventure Complete", string.Empty, "Go Dog", 3);
 					Controller.UnlockAdventure(Controller.adventureNumber + 1);
-					Controller.SetAventureStars(Controller.adventureNumber, 3);
+					Controller.SetAdventureStars(Controller.adventureNumber, 3);
 					player.BecomeIdle(true);
 					soundManager.PlayWinSound();					
 				}
@@ -266,7 +266,7 @@ public class GameController : MonoBehaviour
 			// For example, counts 2, 4 and 6 show one; 1 and 3 do not.
 			if (cnt % 2 == 0 && cnt > 1 && Application.platform == RuntimePlatform.Android)
 			{
-				AdManager.ShowInterstial();
+				AdManager.ShowInterstitial();
 			}			
 		}		
 	}
@@ -726,7 +726,7 @@ public class GameController : MonoBehaviour
 		Invoke("ShowGameWon", 1.0f);
 	}
 	
-	public void ShowAllBosesAlert()
+	public void ShowAllBossesAlert()
 	{
 		Invoke("ShowAllBosses", 1.0f);
 	}

@@ -204,7 +204,7 @@ public class KTCamera : MonoBehaviour
 		}
 	}
 	
-	private void DeAttachCamera()
+	private void DetachCamera()
 	{
 		myTransform.parent = GameController.SharedController().player.transform.parent;
 		target = target.parent;

@@ -374,7 +374,7 @@ public class JobTests
 	public void MenuShowsLocksStarsFamilyLiveSceneAndUpgradeBars()
 	{
 		Host h = Play.Start();
-		Controller.SetAventureStars(1, 3);
+		Controller.SetAdventureStars(1, 3);
 		Controller.UnlockAdventure(2);
 		Controller.UnlockFamilyMember(2);
 		Controller.UpdateStrength();

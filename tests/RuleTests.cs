@@ -40,7 +40,7 @@ public class ControllerRules
 		Controller.UnlockAdventure(2);
 		Assert.True(Controller.IsAdventureUnlocked(2));
 		Assert.Equal(-1, Controller.GetLevelStars(2));
-		Controller.SetAventureStars(2, 3);
+		Controller.SetAdventureStars(2, 3);
 		Controller.UnlockAdventure(2);
 		Assert.Equal(3, Controller.GetLevelStars(2));
 	}
@@ -389,11 +389,11 @@ public class AdManagerRules
 		Host h = Play.Start(null, RuntimePlatform.Android);
 		h.Wait(0.2f);
 		Controller.isProVersion = true;
-		AdManager.ShowInterstial();
+		AdManager.ShowInterstitial();
 		h.Wait(0.2f);
 		Application.platform = RuntimePlatform.LinuxPlayer;
 		Controller.isProVersion = false;
-		AdManager.ShowInterstial();
+		AdManager.ShowInterstitial();
 		h.Wait(0.2f);
 		Assert.Equal(1, Play.Count("interstitial shown"));
 	}
