@@ -379,7 +379,7 @@ public class Host
 		output.WriteLine("family: " + string.Join(", ", game.family.Select(f => f.familyNumber + " " + Private(f, "state") + (f.CanHelp ? "" : " (locked)"))));
 		output.WriteLine("bosses beaten: orca {0}, seagull {1}, stingray {2}, dolphin {3}, shark {4}, turtle {5}",
 			Controller.IsOrcaBossUnlocked(), Controller.IsSeaGullBossUnlocked(), Controller.IsStingRayBossUnlocked(),
-			Controller.IsDolphinBossUnlocked(), Controller.IsSharkBossUnlocked(), Controller.IsOctoBossUnlocked());
+			Controller.IsDolphinBossUnlocked(), Controller.IsSharkBossUnlocked(), Controller.IsTurtleBossUnlocked());
 		output.WriteLine("camera: {0} at {1} facing {2:F0}  sky: {3}  weather: {4}", game.camera.enabled ? Private(game.camera, "state") : "off",
 			game.camera.transform.localPosition, game.camera.transform.localEulerAngles.y,
 			RenderSettings.skybox == null ? "none" : RenderSettings.skybox.name, Weather());

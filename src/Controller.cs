@@ -51,7 +51,7 @@ public static class Controller {
     private static string stingrayBossKey = "BBKLwadk2lqekwqleqleqweqwe223";
     private static string dolphinBossKey = "HBKLSDapwodqpweopqwowqpeo";
     private static string sharkBossKey = "DBKSdlkSDapwodqpweopqwowqpeo";
-    private static string octoBossKey = "OCTSdlkSDapwodqpweopqwowqpeo";
+    private static string turtleBossKey = "OCTSdlkSDapwodqpweopqwowqpeo";
     private static string gameWonKey = "GEWLEKW";
     private static string allBossesKey = "ABKLSDkasldk";
     private static string allFamilyKey = "FLDSKLkdaslkdskld";
@@ -383,19 +383,19 @@ public static class Controller {
         return false;
     }
 
-    public static void UnlockOctoBoss()
+    public static void UnlockTurtleBoss()
     {
-        if (!IsOctoBossUnlocked())
+        if (!IsTurtleBossUnlocked())
         {
-            string key = octoBossKey + octoBossKey.GetHashCode();
+            string key = turtleBossKey + turtleBossKey.GetHashCode();
             SetValue(key, -1);
             CheckForWonGame();
         }
     }
 
-    public static bool IsOctoBossUnlocked()
+    public static bool IsTurtleBossUnlocked()
     {
-        string key = octoBossKey + octoBossKey.GetHashCode();
+        string key = turtleBossKey + turtleBossKey.GetHashCode();
         int val = GetValue(key);
         if (val != 0)
             return true;
@@ -410,7 +410,7 @@ public static class Controller {
     public static bool IsGameWon()
     {
         // Full victory needs all six bosses and family members 1 to 4.
-        bool ret = IsOctoBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
+        bool ret = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
                    IsStingRayBossUnlocked() && IsSeaGullBossUnlocked() && IsOrcaBossUnlocked() &&
                    IsFamilyMemberUnlocked(1) && IsFamilyMemberUnlocked(2) && IsFamilyMemberUnlocked(3) &&
                    IsFamilyMemberUnlocked(4);
@@ -448,7 +448,7 @@ public static class Controller {
             {
                 // Reached only when the family alert did not fire this call, so completing both
                 // sets at once shows the full-win alert alone.
-                bool ret2 = IsOctoBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
+                bool ret2 = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
                             IsStingRayBossUnlocked() && IsSeaGullBossUnlocked() && IsOrcaBossUnlocked();
                 if (ret2)
                 {

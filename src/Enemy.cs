@@ -656,7 +656,7 @@ public class Enemy : MonoBehaviour
 			}
 			else if (myTransform.name.Equals("turtle_anim_fbxBig"))
 			{
-				Controller.UnlockOctoBoss();
+				Controller.UnlockTurtleBoss();
 				GameController.SharedController().ShowBossAlert();
 			}
 		}

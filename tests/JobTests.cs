@@ -318,7 +318,7 @@ public class JobTests
 		Controller.UnlockStingRayBoss();
 		Controller.UnlockDolphinBoss();
 		Controller.UnlockSharkBoss();
-		Controller.UnlockOctoBoss();
+		Controller.UnlockTurtleBoss();
 		h.Wait(1.1f);
 		Assert.Equal("You won the game!!", h.game.controller.msgLabel.text);
 		h.game.controller.msgLabel.text = string.Empty;
