@@ -410,13 +410,13 @@ public static class Controller {
     public static bool IsGameWon()
     {
         // Full victory needs all six bosses and family members 1 to 4.
-        bool ret = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
+        bool won = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
                    IsStingRayBossUnlocked() && IsSeaGullBossUnlocked() && IsOrcaBossUnlocked() &&
                    IsFamilyMemberUnlocked(1) && IsFamilyMemberUnlocked(2) && IsFamilyMemberUnlocked(3) &&
                    IsFamilyMemberUnlocked(4);
-        if (ret)
+        if (won)
         {
-            // The stored marker makes the alert one-time; once set, ret is forced false so a
+            // The stored marker makes the alert one-time; once set, won is forced false so a
             // repeat call reports no new win.
             if (GetValue(gameWonKey) == 0)
             {
@@ -424,16 +424,16 @@ public static class Controller {
                 GameController.SharedController().ShowGameWonAlert();
             }
             else
-                ret = false;
+                won = false;
         }
 
         // Partial alerts are only considered when no new full win was shown, so at most one alert
         // appears per call.
-        if (!ret)
+        if (!won)
         {
-            bool ret1 = IsFamilyMemberUnlocked(1) && IsFamilyMemberUnlocked(2) && IsFamilyMemberUnlocked(3) &&
+            bool allFamilyFound = IsFamilyMemberUnlocked(1) && IsFamilyMemberUnlocked(2) && IsFamilyMemberUnlocked(3) &&
                         IsFamilyMemberUnlocked(4);
-            if (ret1)
+            if (allFamilyFound)
             {
                 if (GetValue(allFamilyKey) == 0)
                 {
@@ -441,16 +441,16 @@ public static class Controller {
                     GameController.SharedController().ShowAllFamilyAlert();
                 }
                 else
-                    ret1 = false;
+                    allFamilyFound = false;
             }
 
-            if (!ret1)
+            if (!allFamilyFound)
             {
                 // Reached only when the family alert did not fire this call, so completing both
                 // sets at once shows the full-win alert alone.
-                bool ret2 = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
+                bool allBossesBeaten = IsTurtleBossUnlocked() && IsSharkBossUnlocked() && IsDolphinBossUnlocked() &&
                             IsStingRayBossUnlocked() && IsSeaGullBossUnlocked() && IsOrcaBossUnlocked();
-                if (ret2)
+                if (allBossesBeaten)
                 {
                     if (GetValue(allBossesKey) == 0)
                     {
@@ -458,12 +458,12 @@ public static class Controller {
                         GameController.SharedController().ShowAllBossesAlert();
                     }
                     else
-                        ret2 = false;
+                        allBossesBeaten = false;
                 }
             }
         }
 
-        return ret;
+        return won;
     }
 
     public static int GetLevelStars(int level)

@@ -382,14 +382,14 @@ public class Enemy : MonoBehaviour
 		{
 			//Initialize
 			var distanceBetween = Vector3.Distance(myTransform.position, playerTransform.position);
-			var multi = 100.0f;
+			var removalDistance = 100.0f;
 			if (canAttack)
 			{
-				multi = 30.0f;
+				removalDistance = 30.0f;
 			}
 			
 			//If this is true we know that the player didn't kill it and therefore can remove it
-			if (distanceBetween > multi &&
+			if (distanceBetween > removalDistance &&
 				!isColliderTriggerEnemy)
 			{
 				BecomeSafe ();
@@ -569,17 +569,17 @@ public class Enemy : MonoBehaviour
 	void RotateOnSlope()
 	{
 		//Initialize
-		RaycastHit ray;
+		RaycastHit hit;
 		//Get our ray
 		var groundRay = new Ray(collider.bounds.center, Vector3.down);
 		//Actually check if we hit the terrain with the ray 
-		if (Physics.Raycast(groundRay, out ray, collider.bounds.extents.y*2))
+		if (Physics.Raycast(groundRay, out hit, collider.bounds.extents.y*2))
 		{
 			//Check if it was terrain
-			if (ray.transform.tag.Equals("Terrain"))
+			if (hit.transform.tag.Equals("Terrain"))
 			{
 				//Calc rotation
-				Quaternion rot = Quaternion.FromToRotation(transform.up, ray.normal) * myTransform.rotation;
+				Quaternion rot = Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
 				
 				//Set angles for rotation
 				rot.eulerAngles = new Vector3(rot.eulerAngles.x, rot.eulerAngles.y, myTransform.eulerAngles.z);
@@ -957,25 +957,25 @@ public class Enemy : MonoBehaviour
 		if (!isColliderTriggerEnemy)
 		{
 			//Correctly place enemy on y axis
-			RaycastHit ray;
+			RaycastHit hit;
 			// Only seagulls may stand on terrain; every other enemy must find water straight below
 			// or is discarded without a reward.
-			if (Physics.Raycast(myTransform.position, Vector3.down, out ray, Mathf.Infinity))
+			if (Physics.Raycast(myTransform.position, Vector3.down, out hit, Mathf.Infinity))
 			{
 				//Check to see if we hit the terrain
-				if (ray.transform.tag.Equals("Terrain") &&
+				if (hit.transform.tag.Equals("Terrain") &&
 					type == Constants.EnemyType.kEnemySeaGull)
 				{
 					//Set position to hit
-					myTransform.position = ray.point;
+					myTransform.position = hit.point;
 					//Check to see if we need to move the wate collider
 					SetTerrainYPos();
 				}
 				//Otherwise we hit water
-				else if (ray.transform.tag.Equals("Water"))
+				else if (hit.transform.tag.Equals("Water"))
 				{
 					//Set position to hit
-					myTransform.position = ray.point;
+					myTransform.position = hit.point;
 					//Move up a little bit based on fish size
 					myTransform.position = new Vector3(myTransform.position.x, myTransform.position.y + 3, myTransform.position.z);
 					//Check to see if we need to move the wate collider
@@ -1014,16 +1014,16 @@ public class Enemy : MonoBehaviour
 		}
 		
 		//Call this every few seconds
-		int randSeconds = 5;
+		int removalCheckSeconds = 5;
 		
 		//Change constants for attacking enemies
 		if (canAttack)
 		{
-			randSeconds = 2;
+			removalCheckSeconds = 2;
 		}
 		
 		//Repeat check for removal every 5(2) seconds
-		InvokeRepeating("CheckForRemoval", randSeconds, randSeconds);
+		InvokeRepeating("CheckForRemoval", removalCheckSeconds, removalCheckSeconds);
 	}
 	
 	/// <summary>

@@ -178,13 +178,13 @@ public class EnemyGenerator : MonoBehaviour {
 			}
 			if (enemiesToBeAdded > 3) {
 				myPositionArray[3] = Vector3.right;
-				Vector2 val1 = GetXAndZRandomAddValues (areInitialOnes);
-				myValueArray[3] = new Vector2 (val1.x, - val1.y);
+				Vector2 addValues = GetXAndZRandomAddValues (areInitialOnes);
+				myValueArray[3] = new Vector2 (addValues.x, - addValues.y);
 			}
 			if (enemiesToBeAdded > 4) {
 				myPositionArray[4] = Vector3.left;
-				Vector2 val2 =GetXAndZRandomAddValues (areInitialOnes);
-				myValueArray[4] = new Vector2 (- val2.x, - val2.y);
+				Vector2 addValues =GetXAndZRandomAddValues (areInitialOnes);
+				myValueArray[4] = new Vector2 (- addValues.x, - addValues.y);
 			}
 			val = 0;
 			for (; val < enemiesToBeAdded; val++) {
@@ -271,45 +271,45 @@ public class EnemyGenerator : MonoBehaviour {
 		Vector3 zVal = Vector3.zero;
 		Vector3 zReversedVal = Vector3.zero;
 		Vector3 xReversedVal = Vector3.zero;
-		float randomVal = 0.04f;
+		float sideOffset = 0.04f;
 		if (dir < 5) {
-			xVal = new Vector3(-randomVal, 0, -1);
+			xVal = new Vector3(-sideOffset, 0, -1);
 			zVal = new Vector3(0, 0, -1);
-			zReversedVal = new Vector3(randomVal, 0f, -1);
-			xReversedVal = new Vector3(randomVal * 1.5f, 0f, -1);
+			zReversedVal = new Vector3(sideOffset, 0f, -1);
+			xReversedVal = new Vector3(sideOffset * 1.5f, 0f, -1);
 		}
 		else if (dir < 10) {
-			xVal = new Vector3(-1, 0, -randomVal);
+			xVal = new Vector3(-1, 0, -sideOffset);
 			zVal = new Vector3(-1, 0, 0);
-			zReversedVal = new Vector3(-1, 0, randomVal);
-			xReversedVal = new Vector3(-1, 0, randomVal * 1.5f);
+			zReversedVal = new Vector3(-1, 0, sideOffset);
+			xReversedVal = new Vector3(-1, 0, sideOffset * 1.5f);
 		}
 		else if (dir < 15) {
-			xVal = new Vector3(1, 0, -randomVal);
+			xVal = new Vector3(1, 0, -sideOffset);
 			zVal = new Vector3(1, 0, 0);
-			zReversedVal = new Vector3(1, 0, randomVal);
-			xReversedVal = new Vector3(1, 0, randomVal * 1.5f);
+			zReversedVal = new Vector3(1, 0, sideOffset);
+			xReversedVal = new Vector3(1, 0, sideOffset * 1.5f);
 		}
 		
 	    float addVal = GetAddValue(false);
 	    addVal += 30f;
-		Vector2 randomVal2 = GetXAndZRandomAddValues(false);
+		Vector2 randomAddValues = GetXAndZRandomAddValues(false);
 	    Vector3 oneEnemyPos = GameController.SharedController().player.transform.TransformPoint(xVal * addVal);
 		Vector3 twoEnemyPos = GameController.SharedController().player.transform.TransformPoint(zVal * addVal);
 		Vector3 threeEnemyPos = GameController.SharedController().player.transform.TransformPoint(zReversedVal * addVal);
 		Vector3 fourEnemyPos = GameController.SharedController().player.transform.TransformPoint(xReversedVal * addVal);
 		
-		oneEnemyPos.x += randomVal2.x;
-		oneEnemyPos.z += randomVal2.y;
+		oneEnemyPos.x += randomAddValues.x;
+		oneEnemyPos.z += randomAddValues.y;
 			
-		twoEnemyPos.x += randomVal2.x;
-		twoEnemyPos.z += randomVal2.y;
+		twoEnemyPos.x += randomAddValues.x;
+		twoEnemyPos.z += randomAddValues.y;
 			
-		threeEnemyPos.x += randomVal2.x;
-		threeEnemyPos.z += randomVal2.y;
+		threeEnemyPos.x += randomAddValues.x;
+		threeEnemyPos.z += randomAddValues.y;
 			
-		fourEnemyPos.x += randomVal2.x;
-		fourEnemyPos.z += randomVal2.y;
+		fourEnemyPos.x += randomAddValues.x;
+		fourEnemyPos.z += randomAddValues.y;
 		
 		// All three or four spawns share one random offset, so the group keeps its formation.
 		AddSpecialEnemy(enemies[bigEnemyIndex], oneEnemyPos);
@@ -325,13 +325,13 @@ public class EnemyGenerator : MonoBehaviour {
 	/// resetting them.
 	/// </summary>
 	private void AddSpecialEnemy (Enemy prefab, Vector3 pos) {
-		Enemy modifierEnemy = Instantiate(prefab) as Enemy;
-		modifierEnemy.Reset();
-		modifierEnemy.transform.position = pos;
-		modifierEnemy.gameObject.SetActive(true);	
-		enemyList.Add(modifierEnemy);
-		modifierEnemy.transform.parent = enemyPool;
-		modifierEnemy.Init();
+		Enemy specialEnemy = Instantiate(prefab) as Enemy;
+		specialEnemy.Reset();
+		specialEnemy.transform.position = pos;
+		specialEnemy.gameObject.SetActive(true);	
+		enemyList.Add(specialEnemy);
+		specialEnemy.transform.parent = enemyPool;
+		specialEnemy.Init();
 	}
 
 	#endregion

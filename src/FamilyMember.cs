@@ -138,8 +138,8 @@ public class FamilyMember : MonoBehaviour {
 			if (targetTransform.gameObject.activeSelf && targetTransform.GetComponent<Enemy>().State != Constants.EnemyState.kEnemyDead) {
 				// Hits every physics step for 5% of the strength, cast to int, so a strength below
 				// 20 deals 0 damage.
-				bool ret = targetTransform.GetComponent<Enemy>().ApplyDamage((int)(Controller.GetStrength() * 0.05f));
-				if (ret) {
+				bool killed = targetTransform.GetComponent<Enemy>().ApplyDamage((int)(Controller.GetStrength() * 0.05f));
+				if (killed) {
 					BecomeIdle(true);
 				}
 			}
@@ -214,14 +214,14 @@ public class FamilyMember : MonoBehaviour {
 		RaycastHit hit;
 		// Casts 2 units ahead from a quarter of the collider height below its centre so low
 		// obstacles are still caught.
-		float distance = -(collider.bounds.extents.y / 2);
-		bool ret = Physics.Raycast(new Vector3(collider.bounds.center.x, 
-												collider.bounds.center.y + distance,
+		float yOffset = -(collider.bounds.extents.y / 2);
+		bool isHit = Physics.Raycast(new Vector3(collider.bounds.center.x, 
+												collider.bounds.center.y + yOffset,
 												collider.bounds.center.z), 
 									transform.forward, 
 									out hit, 
 									2);
-		if (ret) {
+		if (isHit) {
 			if (hit.transform.GetComponent<Enemy>() || hit.transform.CompareTag("Tree")) {
 				if (hit.transform.gameObject != gameObject) {
 					if (hit.transform.GetComponent<Enemy>()) {

@@ -345,14 +345,14 @@ public class GameController : MonoBehaviour
 	
 	private void Move(Vector2 movingVal, float yAxis)
 	{
-		Constants.PlayerState state = Constants.PlayerState.kPlayerWalking;
+		Constants.PlayerState playerState = Constants.PlayerState.kPlayerWalking;
 		// Pushing the stick at least halfway along its y axis makes the player run; anything less
 		// makes it walk.
 		if (yAxis >= 0.5f)
 		{
-			state = Constants.PlayerState.kPlayerRunning;
+			playerState = Constants.PlayerState.kPlayerRunning;
 		}		
-		player.Move(movingVal, state);
+		player.Move(movingVal, playerState);
 	}
 	
 	#region Keyboard
@@ -679,14 +679,13 @@ public class GameController : MonoBehaviour
 	
 	public void AskForHelp()
 	{
-		// state here is a HelpState local that hides the game-state field. Nothing is shown for
-		// kHelpNoEnemy or when the player is dead.
-		Constants.HelpState state = player.CallFamilyMembers();
+		// Nothing is shown for kHelpNoEnemy or when the player is dead.
+		Constants.HelpState helpState = player.CallFamilyMembers();
 		if (player.State != Constants.PlayerState.kPlayerDead 
-			&& state != Constants.HelpState.kHelpNoEnemy)
+			&& helpState != Constants.HelpState.kHelpNoEnemy)
 		{
 			string msg = "You don't have any Family yet";
-			if (state == Constants.HelpState.kHelpOn)
+			if (helpState == Constants.HelpState.kHelpOn)
 			{
 				msg = "Help is on the Way";
 			}

@@ -96,7 +96,7 @@ public class KTCamera : MonoBehaviour
 	
 	private bool GetToRotate()
 	{
-		bool flag = false;
+		bool isRotating = false;
 		if (startingRotation)
 		{
 			// The lerp factor is deltaTime, so the camera closes a fixed share of the gap each
@@ -115,7 +115,7 @@ public class KTCamera : MonoBehaviour
 					// quite reaches it, and then records the new offset.
 					myTransform.localEulerAngles = targetRotation;
 					myTransform.localPosition = targetPos;
-					flag = false;
+					isRotating = false;
 					startingRotation = false;					
 					SetUpDiffs();
 					SetMinMaxPositions();
@@ -124,15 +124,15 @@ public class KTCamera : MonoBehaviour
 				}
 				else
 				{
-					flag = false;
+					isRotating = false;
 				}
 			}
 			else
 			{
-				flag = false;
+				isRotating = false;
 			}
 		}
-		return flag;
+		return isRotating;
 	}
 	
 	private void CheckForPreDefinedRotation()

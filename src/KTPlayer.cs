@@ -282,9 +282,9 @@ public class KTPlayer : MonoBehaviour {
 	private void GetAllAnimations()
 	{
 		// Get all animations
-        foreach(AnimationState state in model.animation)
+        foreach(AnimationState anim in model.animation)
         {
-        	animations.Add(state.name);
+        	animations.Add(anim.name);
         }
 	}
 	#endregion
