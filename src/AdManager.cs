@@ -157,7 +157,7 @@ public static class AdManager
             return true;
         }
 
-        if (IsRewardedVideoAvailable() == true)
+        if (IsRewardedVideoAvailable())
         {
             HZIncentivizedAd.show("default");
 

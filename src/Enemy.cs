@@ -196,8 +196,6 @@ public class Enemy : MonoBehaviour
                 animation.CrossFade(attackAnimName);
 				//Decrease collider height
 				DecreaseColliderHeight ();
-                //Get our player
-                KTPlayer player = ((Component)playerTransform).GetComponent<KTPlayer>();
 				// Clear any earlier repeat first so re-entering the attack state never stacks two
 				// damage timers on the player.
 				CancelInvoke ("DecreasePlayerHealth");
@@ -252,18 +250,18 @@ public class Enemy : MonoBehaviour
 	void StopLooking()
 	{
 		//Get player
-		KTPlayer player = ((Component)playerTransform).GetComponent<KTPlayer>();
+		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
 		//Stop look at
-		player.StopLookAt(gameObject.GetComponent<Enemy>());
+		player.StopLookAt(this);
 	}
 	
 	void CheckForPlayerRotation()
 	{
 		//Make look
-		KTPlayer player = ((Component)playerTransform).GetComponent<KTPlayer>();
+		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
 		// The returned value is kept in shouldStopLooking; CheckForPlayerRotation runs both when
 		// the attack starts and on each successful damage tick.
-		shouldStopLooking = player.MakeLookAt(gameObject.GetComponent<Enemy>());
+		shouldStopLooking = player.MakeLookAt(this);
 		//Freeze rigid body rotation
 		if (type != Constants.EnemyType.kEnemySeaGull) {
 			myRigidbody.constraints = RigidbodyConstraints.FreezeRotation;
@@ -280,7 +278,7 @@ public class Enemy : MonoBehaviour
 		//Get distance between player and enemy
 		var distBetween = Vector3.Distance(myTransform.position, playerTransform.position);
 		//Get our player
-		KTPlayer player = ((Component)playerTransform).GetComponent<KTPlayer>();
+		KTPlayer player = playerTransform.GetComponent<KTPlayer>();
 		//If we are attacking & we can take damage
 		if (state == Constants.EnemyState.kEnemyAttacking &&
 			player.CanTakeDamage() &&
@@ -542,7 +540,7 @@ public class Enemy : MonoBehaviour
 			if (inAirTime > 0.5f)
 			{
 				//Consume rigidbody z to check for infinite jumping
-				var zVelo = myRigidbody.velocity.z * 1.0f;
+				var zVelo = myRigidbody.velocity.z;
 				
 				if (zVelo > 0.0f)
 				{
@@ -1108,7 +1106,7 @@ public class Enemy : MonoBehaviour
 			if (!isColliderTriggerEnemy)
 			{
 				//Pass a reference to this enemy
-				GameController.SharedController().ReduceEnemies(gameObject.GetComponent<Enemy>());
+				GameController.SharedController().ReduceEnemies(this);
 			}
 			
 			//Deactivate gameobject

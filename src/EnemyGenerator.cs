@@ -165,7 +165,6 @@ public class EnemyGenerator : MonoBehaviour {
 		    // spot.
 		    Vector3[] myPositionArray = new Vector3[enemiesToBeAdded];
 		    Vector2[] myValueArray = new Vector2[enemiesToBeAdded];
-		    int val = 0;
 			myPositionArray[0] = Vector3.back;
 			myValueArray[0] = Vector2.zero;
 			if (enemiesToBeAdded > 1) {
@@ -186,8 +185,7 @@ public class EnemyGenerator : MonoBehaviour {
 				Vector2 addValues =GetXAndZRandomAddValues (areInitialOnes);
 				myValueArray[4] = new Vector2 (- addValues.x, - addValues.y);
 			}
-			val = 0;
-			for (; val < enemiesToBeAdded; val++) {
+			for (int val = 0; val < enemiesToBeAdded; val++) {
 				if (Controller.GetGameType() == Constants.GameType.kGameTypeBattles) {
 					// In battles the pool is walked by slot index instead of picking a random free
 					// enemy, so enemyList must hold at least as many entries as the wave size.
@@ -343,7 +341,7 @@ public class EnemyGenerator : MonoBehaviour {
     /// Outside battles the first wave is placed at once and another follows every 5 seconds.
     /// </summary>
     public void Init (Constants.ExtraType extra, int extraCount, Constants.EnemyType parentType) {
-		enemyPool.transform.parent = transform.root.parent;
+		enemyPool.parent = transform.root.parent;
 	    maxEnemies = maxClownFish + maxPufferFish + maxSeaHorse + maxShark + 
 	    maxStingray + maxSeaGull + maxDolphin + maxTurtle;
 		totalEnemies = 0;

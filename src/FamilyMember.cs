@@ -55,7 +55,6 @@ public class FamilyMember : MonoBehaviour {
 			if (Physics.Raycast(myTransform.position, Vector3.down, out hit, Mathf.Infinity)) {
 				if (hit.transform.tag.Equals("Water")) {
 					myTransform.position = hit.point;
-					myTransform.position = new Vector3(myTransform.position.x, myTransform.position.y, myTransform.position.z);
 				}
 			}
 			canHelp = true;
@@ -172,8 +171,7 @@ public class FamilyMember : MonoBehaviour {
 		else if (state == Constants.FamilyMemberState.kFamilyMemberChangingDirection) {
 			if (targetTransform) {
 				if (targetTransform.gameObject.activeSelf) {
-					bool ret = targetTransform.GetComponent<Enemy>().IsHealthZero;
-			     	if (ret) {
+			     	if (targetTransform.GetComponent<Enemy>().IsHealthZero) {
 				    	BecomeIdle(true);
 			     	}
 				}
@@ -241,8 +239,7 @@ public class FamilyMember : MonoBehaviour {
 								SetStateAndAnim(state, 2);
 							}
 							if (targetTransform && targetTransform.gameObject.activeSelf) {
-								bool ret2 = targetTransform.GetComponent<Enemy>().IsHealthZero;
-								if (ret2) {
+								if (targetTransform.GetComponent<Enemy>().IsHealthZero) {
 									BecomeIdle(true);
 								}
 							}
@@ -263,8 +260,7 @@ public class FamilyMember : MonoBehaviour {
 			}
 			else if (targetTransform) {
 				if (targetTransform.gameObject.activeSelf) {
-					bool ret2 = targetTransform.GetComponent<Enemy>().IsHealthZero;
-					if (ret2) {
+					if (targetTransform.GetComponent<Enemy>().IsHealthZero) {
 						BecomeIdle(true);
 					}
 				}

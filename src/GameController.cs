@@ -77,8 +77,7 @@ public class GameController : MonoBehaviour
 	{
 		Controller.Init();		
 		isUsingControls = false;
-		int gameTime = Controller.GetGameTime();
-		staminaSlider.Init(gameTime);		
+		staminaSlider.Init(Controller.GetGameTime());		
 		collectedCurrency = 0;
 		battleWonCount = 0;		
 		adventuresCompleteBonus = 0;
@@ -87,8 +86,7 @@ public class GameController : MonoBehaviour
 		// is above 0.
 		UpdateData(0);	
 		state = Constants.GameState.kGameStateNotStarted;
-		Constants.ExtraType extra = Constants.ExtraType.kExtraNone;
-		adventuresExtra = extra;
+		adventuresExtra = Constants.ExtraType.kExtraNone;
 		adventuresEnemyParent = Constants.EnemyType.kEnemyNone;
 		if (Controller.GetGameType() != Constants.GameType.kGameTypeAdventures)
 		{
@@ -98,9 +96,6 @@ public class GameController : MonoBehaviour
 			{
 				messagePanel.SetActive(true);
 			}
-			else
-			{
-			}			
 		}
 		else
 		{
@@ -108,9 +103,8 @@ public class GameController : MonoBehaviour
 			string heading = data.Heading();
 			string desc = data.Description();
 			adventuresCompleteBonus = data.BonusValue();
-			extra = data.Extra();			
 			extraCount = data.ExtraCount();
-			adventuresExtra = extra;			
+			adventuresExtra = data.Extra();			
 			// Each kill goal pairs with the target type at the same index, so the loop reads the
 			// target list with the kill list's length; the target list must be at least that long
 			// and hold at least one entry.
@@ -273,11 +267,8 @@ public class GameController : MonoBehaviour
 	
 	private void UpdateGameOverUI()
 	{
-		int val = Controller.GetGamePlayCount();
-		
-		float yPos = 0.0f;
-		yPos = gameOverNormalYPos;		
-		gameOverSpriteTransform.transform.localPosition = 
+		float yPos = gameOverNormalYPos;		
+		gameOverSpriteTransform.localPosition = 
 			new Vector3(gameOverSpriteTransform.localPosition.x, yPos, gameOverSpriteTransform.localPosition.z);
 	}
 	

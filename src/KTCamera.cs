@@ -69,8 +69,7 @@ public class KTCamera : MonoBehaviour
 		
 		// GetToRotate only ever returns false, so live rotation is gated by the state check and by
 		// the startingRotation check in CheckForLiveRotation.
-		bool flag = GetToRotate();
-		if (!flag)
+		if (!GetToRotate())
 		{
 			if (state == Constants.CameraState.kCameraBack || state == Constants.CameraState.kCameraTop)
 			{
@@ -101,14 +100,14 @@ public class KTCamera : MonoBehaviour
 		{
 			// The lerp factor is deltaTime, so the camera closes a fixed share of the gap each
 			// frame. It moves fast at first and slows as it nears targetPos.
-			myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, targetPos, Time.deltaTime * 1);			
+			myTransform.localPosition = Vector3.Lerp(myTransform.localPosition, targetPos, Time.deltaTime);			
 			float dis = Vector3.Distance(targetPos, myTransform.localPosition);
 			// Rotation starts easing only within 25 units of the target position, so the camera
 			// moves in first and then turns.
 			if (dis <= 25)
 			{				
 				myTransform.localRotation = 
-					Quaternion.Lerp(myTransform.localRotation, Quaternion.Euler(targetRotation), Time.deltaTime * 1);
+					Quaternion.Lerp(myTransform.localRotation, Quaternion.Euler(targetRotation), Time.deltaTime);
 				if (dis < 0.1f)
 				{
 					// Snaps exactly onto the target, because the lerp only approaches it and never
@@ -197,8 +196,6 @@ public class KTCamera : MonoBehaviour
 		{
 			Vector3 ragPos = new Vector3(ragdoll.position.x + rPosDiff.x, 
 				ragdoll.position.y + rPosDiff.y, ragdoll.position.z + rPosDiff.z);
-			Vector3 ragEul = new Vector3(ragdoll.eulerAngles.x + rAngleDiff.x, 
-				ragdoll.eulerAngles.y + rAngleDiff.y, ragdoll.eulerAngles.z + rAngleDiff.z);
 			myTransform.position = ragPos;
 			myTransform.LookAt(ragdoll.position);
 		}

@@ -417,7 +417,7 @@ public class KTPlayer : MonoBehaviour {
 				Quaternion newRotation = Quaternion.FromToRotation(transform.up, hit.normal) * myTransform.rotation;
 				// Keeps the tilt from the slope and the current heading.
 				newRotation.eulerAngles = new Vector3(newRotation.eulerAngles.x, newRotation.eulerAngles.y, myTransform.eulerAngles.z);
-				myTransform.rotation = Quaternion.Lerp(myTransform.rotation, newRotation, Time.deltaTime * 1);
+				myTransform.rotation = Quaternion.Lerp(myTransform.rotation, newRotation, Time.deltaTime);
 			}
 			else
 			{
@@ -573,8 +573,7 @@ public class KTPlayer : MonoBehaviour {
 					Enemy enemy = colliders[i].gameObject.GetComponent<Enemy>();
 					if(enemy.State != Constants.EnemyState.kEnemyDead)
 					{
-						int damage = damageValue;
-						enemy.ApplyDamage(damage); 
+						enemy.ApplyDamage(damageValue); 
 						isHit = true;
 					}
 				}
@@ -676,7 +675,6 @@ public class KTPlayer : MonoBehaviour {
 		{
 			retVal = Constants.HelpState.kHelpOn;
 			// Move familyMembers
-			float[] xValues = new float[familyMembers.Length];
 			// Assumes exactly four family members: the direction table and the no-family count of
 			// 4 both depend on it.
 			Vector3[] directions = new Vector3[familyMembers.Length];
@@ -684,19 +682,6 @@ public class KTPlayer : MonoBehaviour {
 			directions[1] = Vector3.forward;
 			directions[2] = Vector3.right;
 			directions[3] = Vector3.back;
-			// Spreads x values 1.5 apart with a double gap in the middle; for four members this
-			// gives -3, -1.5, 1.5, 3.
-			float x = -3;
-			for(int i = 0; i < xValues.Length; i++)
-			{
-				xValues[i] = x;
-				x += 1.5f;
-				if(i == xValues.Length / 2 - 1)
-				{
-					x += 1.5f;
-				}
-			}
-			
 			int noFamilyReason = 0;
 			bool isAlreadyHelping = false;
 			// Make family attack

@@ -64,7 +64,7 @@ public class KTSlider : MonoBehaviour
 	{
 		AssignSlider();
 		// A maxValue of zero gives a divide by zero and an infinite or NaN slider value.
-		float newVal = (float)curValue / (float)maxValue;
+		float newVal = (float)curValue / maxValue;
 		slider.value = newVal;
 	}
 	
