@@ -44,7 +44,7 @@ public static class AdManager
     };
 
     
-    private static HZIncentivizedAd.AdDisplayListener listener = delegate(string adState, string adTag) {
+    private static HZIncentivizedAd.AdDisplayListener incentivizedListener = delegate(string adState, string adTag) {
         if (adState.Equals("show"))
         {
         }
@@ -86,7 +86,7 @@ public static class AdManager
             HeyzapAds.start(heyzapPublisherId, HeyzapAds.FLAG_NO_OPTIONS);
             // Listeners are set before the fetches below so the first "available" callback reaches
             // the handlers.
-            HZIncentivizedAd.setDisplayListener(listener);
+            HZIncentivizedAd.setDisplayListener(incentivizedListener);
             HZInterstitialAd.setDisplayListener(interstitialListener);
         }
         

@@ -19,13 +19,13 @@ public class EffectsHandler : MonoBehaviour {
         // Rain wins when both match, as at 30.
         if (val % 5 == 0 && val > 1)
         {
-            GameObject effect1 = rainEffects[UnityEngine.Random.Range(0, rainEffects.Length)];
-            effect1.SetActive(true);
+            GameObject rainEffect = rainEffects[UnityEngine.Random.Range(0, rainEffects.Length)];
+            rainEffect.SetActive(true);
         }
         else if (val % 6 == 0 && val > 1)
         {
-            GameObject effect0 = snowEffects[UnityEngine.Random.Range(0, snowEffects.Length)];
-            effect0.SetActive(true);
+            GameObject snowEffect = snowEffects[UnityEngine.Random.Range(0, snowEffects.Length)];
+            snowEffect.SetActive(true);
         }
     }
 }
